@@ -1,0 +1,9 @@
+namespace DCFDHelper
+{
+   public enum DCFDEventType
+   {
+      Added,
+      Removed,
+      Changed
+   }
+}
