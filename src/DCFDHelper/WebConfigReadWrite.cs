@@ -8,7 +8,7 @@ namespace DCFDHelper
 {
     /// <summary>
     /// Thin wrapper over System.Configuration for reading and writing the appSettings section of an
-    /// arbitrary file through a web configuration file map.
+    /// arbitrary file through an exe configuration file map.
     /// </summary>
     class WebConfigReadWrite
     {
@@ -27,29 +27,12 @@ namespace DCFDHelper
             _webConfigFileName = "\\" + pathInfo.Name;
             _webConfigPath = pathInfo.DirectoryName;
 
-            WebConfigurationFileMap configMap = new WebConfigurationFileMap();
+            // The file is mapped as an exe configuration by its own name, so a name other than
+            // web.config is read, and a missing file opens empty for Save to write out through SaveAs.
+            ExeConfigurationFileMap configMap = new ExeConfigurationFileMap();
+            configMap.ExeConfigFilename = physicalPath;
 
-            // With no file yet, the folder is mapped under a virtual path and opened without a
-            // file name, giving an empty configuration that Save later writes out through SaveAs.
-            if (!File.Exists(physicalPath))
-            {
-                String vPath = "/DCHostService";
-                configMap.VirtualDirectories.Add(vPath, new VirtualDirectoryMapping(_webConfigPath, true));
-       
-                _ConfigFile = System.Web.Configuration.WebConfigurationManager.OpenMappedWebConfiguration(configMap, vPath);
-
-            }
-            else
-            {
-                // The existing file is mapped as the root config by its own name, so a name other
-                // than web.config is still read.
-                VirtualDirectoryMapping dm = new VirtualDirectoryMapping(pathInfo.DirectoryName, true, pathInfo.Name);
-                configMap.VirtualDirectories.Add("/", dm);
-
-
-                _ConfigFile = System.Web.Configuration.WebConfigurationManager.OpenMappedWebConfiguration(configMap, "/");
-
-            }
+            _ConfigFile = ConfigurationManager.OpenMappedExeConfiguration(configMap, ConfigurationUserLevel.None);
         }
 
         public string read(string key)
