@@ -43,7 +43,7 @@ namespace DCFDHelper
 
       public override int GetHashCode()
       {
-         return mac.GetHashCode() ^ ipAddress.GetHashCode();
+         return uuid.GetHashCode() ^ ipAddress.GetHashCode();
       }
 
    }

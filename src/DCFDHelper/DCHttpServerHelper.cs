@@ -29,12 +29,13 @@ namespace DCFDHelper
         TraceSource trace;
 
         /// <summary>
-        /// Clears the stored settings but not _path or _ipAddr, so Path and IP keep their last
-        /// values after Stop.
+        /// Clears the stored settings, as they are before the first Start.
         /// </summary>
         private void Reset()
         {
             _port = 0;
+            _path = "";
+            _ipAddr = null;
             _ssid = "";
             _isRunning = false;
             _root = "";
@@ -234,9 +235,8 @@ namespace DCFDHelper
                 // Uses the Port property, which holds the port value just assigned above.
                 _server = new Server(Port, root, path, webPath);
 
-                // This overload listens on every interface; the ip argument is only stored in
-                // _ipAddr and used by the internal Start.
-                _server.Start(IPAddress.Any);
+                // Listens on the given ip only, as the internal Start does with _ipAddr.
+                _server.Start(ip);
 
                 _isRunning = true;
                 ret = true;
@@ -255,7 +255,7 @@ namespace DCFDHelper
         }
 
         /// <summary>
-        /// Restarts with the stored settings and binds to _ipAddr, unlike the public overload, and
+        /// Restarts with the stored settings and binds to _ipAddr, like the public overload, but
         /// does not rewrite the config file. A null webPath or a failing Server constructor throws
         /// out of this method, because only Start is inside the try.
         /// </summary>

@@ -22,11 +22,13 @@ namespace DCFDHelper.Tests
             Assert.True(helper.Start(IPAddress.Loopback, port, "share", folder, "ssid", false, 0, ""));
             Assert.True(helper.IsRunning());
             Assert.True(helper.IsServiceRunning());
+            Assert.Equal(IPAddress.Loopback, helper.IP);
             Assert.Equal(port, helper.Port);
             Assert.Equal("share", helper.Root);
             Assert.Equal(folder, helper.Path);
             Assert.Equal("ssid", helper.ServerName);
             Assert.Equal("first", Host.Get("127.0.0.1", port, "/share/a.txt"));
+            Assert.True(Host.Refuses("127.0.0.2", port));
 
             // A second Start stops the running server, and the same port serves the new folder.
             Assert.True(helper.Start(IPAddress.Loopback, port, "share", Host.Folder("b.txt", "second"), "ssid", false, 0, ""));
@@ -36,6 +38,8 @@ namespace DCFDHelper.Tests
             Assert.False(helper.IsRunning());
             Assert.True(Host.Refuses("127.0.0.1", port));
             Assert.Equal("", helper.Root);
+            Assert.Equal("", helper.Path);
+            Assert.Null(helper.IP);
             Assert.Equal("", helper.ServerName);
             Assert.Equal("", helper.UploadSubPath);
             Assert.Equal(0, helper.Port);

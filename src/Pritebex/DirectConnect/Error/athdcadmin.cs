@@ -69,10 +69,7 @@ public enum AthErr {
     **************************************/
     SrvWarning = 301,
     SrvServiceStart = 302,
-    /// <summary>
-    /// Has the same value as SrvServiceStart, so the two events cannot be told apart by id.
-    /// </summary>
-    SrvServiceStop = 302,
+    SrvServiceStop = 303,
     SrvExcTimerhandler = 304,
     SrvExcGetDHCPObject = 305,
     SrvExcRegDHCPObject = 306,
