@@ -19,7 +19,7 @@ namespace DCFDHelper.Tests
 
     static class Host
     {
-        public static readonly string BaseDirectory = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\');
+        public static readonly string BaseDirectory = Path.GetDirectoryName(typeof(Host).Assembly.Location);
 
         /// <summary>
         /// Writes InstallationPath as the installer does; the test output holds data/FileSharingWebSite.
