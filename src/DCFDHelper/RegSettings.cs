@@ -43,8 +43,8 @@ namespace DCFDHelper
         }
 
         /// <summary>
-        /// Opens the key writable and creates it when absent, which needs write access to the hive.
-        /// Any exception, including a denied create, falls back to defvalue.
+        /// Opens the key read-only unless create is set; only then is it opened writable and created
+        /// when absent, which needs write access to the hive. Any exception falls back to defvalue.
         /// </summary>
         private static object GetRegistry(RegistryKey mainroot, string keyRoot, string key, string valueName, object defvalue, bool create)
         {
@@ -54,8 +54,8 @@ namespace DCFDHelper
             try
             {
                 if (regKey == null) return defvalue;
-                subKey = regKey.OpenSubKey(keyRoot + key, true);
-                if (subKey == null)
+                subKey = regKey.OpenSubKey(keyRoot + key, create);
+                if (subKey == null && create)
                     subKey = regKey.CreateSubKey(keyRoot + key);
 
                 if (subKey == null) return defvalue;
@@ -71,6 +71,7 @@ namespace DCFDHelper
                         return defvalue;
                     }
                 }
+                subKey.Close();
             }
             catch
             {

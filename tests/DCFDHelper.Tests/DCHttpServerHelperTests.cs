@@ -1,5 +1,6 @@
 using System.IO;
 using System.Net;
+using Microsoft.Win32;
 using Xunit;
 
 namespace DCFDHelper.Tests
@@ -91,6 +92,11 @@ namespace DCFDHelper.Tests
             log = new StringWriter();
             Assert.False(Host.Helper(log).Start(IPAddress.Loopback, port, "share", folder, "ssid", false, 0, ""));
             Assert.Contains("Failed to create http server object", log.ToString());
+
+            // Reading the install path opens the key read-only, so a missing key is not created.
+            Registry.LocalMachine.DeleteSubKeyTree(@"Software\Pritebex Direct Connect\");
+            Assert.Equal("", RegSettings.GetInstallPath());
+            Assert.Null(Registry.LocalMachine.OpenSubKey(@"Software\Pritebex Direct Connect\"));
 
             Host.Install(Host.BaseDirectory);
             Assert.Equal(Host.BaseDirectory + @"\data\FileSharingWebSite", RegSettings.GetFileSharingWebSitePath());
