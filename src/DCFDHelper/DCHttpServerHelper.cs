@@ -135,10 +135,10 @@ namespace DCFDHelper
         }
 
         /// <summary>
-        /// Failures are traced and swallowed, so Start goes on to launch the server even when the
+        /// Failures are traced and false is returned, so Start does not launch the server when the
         /// config file was not written.
         /// </summary>
-        private void SaveWebConfig(AthDcHttpServerInfo serverInfo)
+        private bool SaveWebConfig(AthDcHttpServerInfo serverInfo)
         {
 
             trace.TraceInformation("Save http setting into web.confile file");
@@ -171,13 +171,15 @@ namespace DCFDHelper
             {
                 trace.TraceEvent(TraceEventType.Error, (int)AthErr.SrvExcSaveHttpSettingToXML | (int)LogCategory.Fatal,
                     "Error on SaveSettingsIntoXML:" + ex.Message);
+                return false;
             }
+            return true;
         }
 
         /// <summary>
-        /// Returns false on invalid parameters or when the server fails to start. Fields are
-        /// assigned before validation, so a rejected call still leaves its values stored, and a
-        /// later internal Start will refuse them too.
+        /// Returns false on invalid parameters, when the config file cannot be written or when the
+        /// server fails to start. Fields are assigned before validation, so a rejected call still
+        /// leaves its values stored, and a later internal Start will refuse them too.
         /// </summary>
         public bool Start(IPAddress ip, int port, string root, string path,
             string serverName, bool uploadEnabled, int maxUploadFileSize,
@@ -225,7 +227,7 @@ namespace DCFDHelper
 
             // The config file must be written before the server starts, since the site reads these
             // keys from it.
-            SaveWebConfig(serverInfo);
+            if (!SaveWebConfig(serverInfo)) return false;
 
 
             try
