@@ -285,7 +285,7 @@ namespace DCFDHelper
             catch (Exception exc)
             {
                 trace.TraceEvent(TraceEventType.Error, (int)AthErr.SrvExcStartHttpWebServer | (int)LogCategory.Repairable,
-                   "Exception on Cassini.Server", exc);
+                   "Exception on Cassini.Server: {0}", exc);
                 ret = false;
             }
 
