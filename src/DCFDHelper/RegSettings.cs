@@ -29,12 +29,7 @@ namespace DCFDHelper
         {
             // Reads InstallationPath from the main key under HKLM. An empty default is returned
             // when the value or key is missing. create is false, so the value is never written.
-            return (string)GetRegistry(
-                Registry.LocalMachine, _MainKeyRoot, ""
-              ,
-                _installPath,
-                "",
-                false);
+            return (string)GetRegistry(Registry.LocalMachine, _MainKeyRoot, "", _installPath, "", false);
         }
 
         private static object GetRegistry(RegistryKey mainroot, string key, string valueName, object defvalue, bool create)
@@ -48,15 +43,14 @@ namespace DCFDHelper
         /// </summary>
         private static object GetRegistry(RegistryKey mainroot, string keyRoot, string key, string valueName, object defvalue, bool create)
         {
-            RegistryKey regKey = mainroot;
             RegistryKey subKey;
             object ret = defvalue;
             try
             {
-                if (regKey == null) return defvalue;
-                subKey = regKey.OpenSubKey(keyRoot + key, create);
+                if (mainroot == null) return defvalue;
+                subKey = mainroot.OpenSubKey(keyRoot + key, create);
                 if (subKey == null && create)
-                    subKey = regKey.CreateSubKey(keyRoot + key);
+                    subKey = mainroot.CreateSubKey(keyRoot + key);
 
                 if (subKey == null) return defvalue;
                 ret = subKey.GetValue(valueName);
