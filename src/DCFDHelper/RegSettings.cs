@@ -10,7 +10,7 @@ namespace DCFDHelper
     {
         private static string _KeyRoot = @"Software\Pritebex Direct Connect\DCServices\";
         private static string _MainKeyRoot = @"Software\Pritebex Direct Connect\";//Main Key not DCServices
-        private static string _installPath = "InstallationPath";
+        private static string _installPathValueName = "InstallationPath";
 
         public static string GetWebConfigFilePath()
         {
@@ -29,7 +29,7 @@ namespace DCFDHelper
         {
             // Reads InstallationPath from the main key under HKLM. An empty default is returned
             // when the value or key is missing. create is false, so the value is never written.
-            return (string)GetRegistry(Registry.LocalMachine, _MainKeyRoot, "", _installPath, "", false);
+            return (string)GetRegistry(Registry.LocalMachine, _MainKeyRoot, "", _installPathValueName, "", false);
         }
 
         private static object GetRegistry(RegistryKey mainroot, string key, string valueName, object defvalue, bool create)
